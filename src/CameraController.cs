@@ -119,6 +119,7 @@ public class CameraController : MonoBehaviour {
 		ahead = 0.5f;
 		offsetHeight = 6.2f;
 		offsetHeight = 1.5f + 0.2f * skier.velocity.magnitude;
+		if (Track.instance == null) Track.instance = FindObjectOfType<Track>();
 		// Distance to the first track position, in units of 50, so it falls below 1 within 50
 		// units.
 		distanceToGoalSign = Mathf.Abs(Vector3.Distance(skier.transform.position, Track.instance.positions[0])/50f);
@@ -127,9 +128,6 @@ public class CameraController : MonoBehaviour {
 		if (distanceToGoalSign < 1) {
 			offsetHeight = 1.4f * (1f - distanceToGoalSign) + offsetHeight * distanceToGoalSign;
 		}
-		// Track.instance is already read above, so this lookup comes too late to stop a null
-		// there.
-		if (Track.instance == null) Track.instance = FindObjectOfType<Track>();
 		// Camera sits four track indices behind the skier and looks about 12 indices ahead,
 		// further at higher speed.
 		targetPosition = Track.instance.GetPosition(skier.index - 4f) + Vector3.up * offsetHeight;

@@ -56,7 +56,7 @@ public class FacebookViewController : MonoBehaviour {
 	}
 
 	IEnumerator ContinueCR () {
-		if(string.IsNullOrEmpty(ServerManager.instance.userInfo.valroza_id) && PlayerPrefs.GetString("show-valroza-login") == "true") {
+		if(string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id) && PlayerPrefs.GetString("show-schibsted-login") == "true") {
 			Menus.instance.ShowSlidingLeft(Menus.instance.joinView);
 		} else {
 			GetMatchedOpponentResponse response = null;

@@ -79,8 +79,8 @@ public class HighscoreViewController : MonoBehaviour {
 	void UpdateButtonStates () {
 		dailyTimeButton.isEnabled = (state != 0);
 		overallMedalsButton.isEnabled = (state != 1);
-		joinButton.gameObject.SetActive(string.IsNullOrEmpty(ServerManager.instance.userInfo.valroza_id));
-		rulesButton.gameObject.SetActive(!string.IsNullOrEmpty(ServerManager.instance.userInfo.valroza_id));
+		joinButton.gameObject.SetActive(string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id));
+		rulesButton.gameObject.SetActive(!string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id));
 		table.Reposition();
 	}
 
@@ -93,7 +93,7 @@ public class HighscoreViewController : MonoBehaviour {
 			Menus.instance.ShowSlidingLeft(Menus.instance.facebookView);
 			FacebookViewController.instance.SetText("facebook-text");
 		}
-		else if(string.IsNullOrEmpty(ServerManager.instance.userInfo.valroza_id) && PlayerPrefs.GetString("show-valroza-login") == "true") {
+		else if(string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id) && PlayerPrefs.GetString("show-schibsted-login") == "true") {
 			Menus.instance.ShowSlidingLeft(Menus.instance.joinView);
 		} else {
 			GetMatchedOpponentResponse response = null;

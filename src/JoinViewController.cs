@@ -39,7 +39,7 @@ public class JoinViewController : MonoBehaviour {
 
         if (!clickedOnce) {
             clickedOnce = true;
-            ServerManager.instance.userInfo.valroza_id = string.Empty;
+            ServerManager.instance.userInfo.schibsted_id = string.Empty;
             Application.OpenURL(Localization.Get("valroza-login-page-android"));
         }
         else {
@@ -54,7 +54,7 @@ public class JoinViewController : MonoBehaviour {
         if (!paused) {
             // An empty id means the login page flow is pending, so the deep link is read.
             // Otherwise the buttons are unlocked again.
-            if (ServerManager.instance.userInfo != null && string.IsNullOrEmpty(ServerManager.instance.userInfo.valroza_id)) {
+            if (ServerManager.instance.userInfo != null && string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id)) {
                 FB.GetDeepLink(DeeplinkCallback);
             }
             else {
@@ -97,7 +97,7 @@ public class JoinViewController : MonoBehaviour {
     public IEnumerator Register(string valrozaName, string valrozaId) {
         checkingDeeplink = true;
 
-        yield return ServerManager.instance.StartCoroutine(ServerManager.instance.RegisterWithValrozaCR(valrozaName, valrozaId));
+        yield return ServerManager.instance.StartCoroutine(ServerManager.instance.RegisterWithSchibstedCR(valrozaName, valrozaId));
 
         checkingDeeplink = false;
 

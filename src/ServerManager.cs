@@ -12,7 +12,7 @@ public class ServerManager : MonoBehaviour
 {
 	public static ServerManager instance;
 	
-	private string baseUrl = "https://game-server.example/scripts002/";
+	public string baseUrl = "https://game-server.example/scripts002/";
 
 	public string getBaseUrl {
 		get {
@@ -182,7 +182,7 @@ public class ServerManager : MonoBehaviour
 			
 			// A linked Facebook account is refreshed silently after each successful login.
 			if (!string.IsNullOrEmpty(userInfo.facebook_id))
-				LoginServiceManager.instance.LoginToFacebook(silent: true);
+				LoginServiceManager.instance.LoginToFacebook(silently: true);
 		}
 		else if (response.error == -1)
 		{

@@ -81,7 +81,7 @@ public class TutorialViewController : MonoBehaviour
 			Menus.instance.ShowSlidingLeft( Menus.instance.facebookView );
 			FacebookViewController.instance.SetText("Tutorial-facebook-text");
 		}
-		else if( string.IsNullOrEmpty( ServerManager.instance.userInfo.valroza_id ) && PlayerPrefs.GetString("show-valroza-login")=="true")
+		else if( string.IsNullOrEmpty( ServerManager.instance.userInfo.schibsted_id ) && PlayerPrefs.GetString("show-schibsted-login")=="true")
 		{
 			Menus.instance.ShowSlidingLeft( Menus.instance.joinView );
 		}	

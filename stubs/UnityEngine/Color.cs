@@ -1,0 +1,147 @@
+// Stands in for Unity's maths types (UnityEngine), which can't be had here.
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+	public struct Color : IEquatable<Color> {
+		public float r, g, b, a;
+
+		public Color(float r, float g, float b, float a) {
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+		public static Color yellow { get { return new Color(1f, 0.92f, 0.016f, 1f); } }
+		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		// Approximate, as Unity's (compared as a 4-vector).
+		public static bool operator ==(Color p, Color q) {
+			float dr = p.r - q.r, dg = p.g - q.g, db = p.b - q.b, da = p.a - q.a;
+			return dr * dr + dg * dg + db * db + da * da < 1e-10f;
+		}
+
+		public static bool operator !=(Color p, Color q) { return !(p == q); }
+
+		public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
+		public override bool Equals(object other) { return other is Color && Equals((Color)other); }
+		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+
+	public struct Rect : IEquatable<Rect> {
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height) {
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public static bool operator ==(Rect p, Rect q) { return p.x == q.x && p.y == q.y && p.width == q.width && p.height == q.height; }
+		public static bool operator !=(Rect p, Rect q) { return !(p == q); }
+
+		public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
+		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
+		public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+
+	public struct Bounds {
+		Vector3 m_Center, m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) {
+			m_Center = center;
+			m_Extents = size * 0.5f;
+		}
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
+
+		// Inclusive of the faces.
+		public bool Contains(Vector3 point) {
+			Vector3 lo = min, hi = max;
+			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+		}
+	}
+
+	public struct Keyframe {
+		public float time, value;
+
+		public Keyframe(float time, float value) {
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	public class AnimationCurve {
+		Keyframe[] m_Keys;
+		bool m_Linear;	// set by Linear(): straight lines between keys instead of the smooth curve
+
+		public AnimationCurve(params Keyframe[] keys) {
+			this.keys = keys;
+		}
+
+		// Like Unity's, reads and writes copies, kept sorted by time.
+		public Keyframe[] keys {
+			get { return (Keyframe[])m_Keys.Clone(); }
+			set {
+				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+				Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
+			}
+		}
+
+		public float Evaluate(float time) {
+			int n = m_Keys.Length;
+			if (n == 0) return 0f;
+			if (time <= m_Keys[0].time) return m_Keys[0].value;
+			if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+			int i = 0;
+			while (time > m_Keys[i + 1].time) i++;
+			Keyframe k0 = m_Keys[i], k1 = m_Keys[i + 1];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f) return k1.value;
+			float s = (time - k0.time) / dt;
+			if (m_Linear) return k0.value + (k1.value - k0.value) * s;
+			// Cubic Hermite; each key's slope comes from its neighbours, flat at the first and last key.
+			float m0 = Slope(i) * dt, m1 = Slope(i + 1) * dt;
+			float s2 = s * s, s3 = s2 * s;
+			return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * m0 + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * m1;
+		}
+
+		float Slope(int i) {
+			if (i == 0 || i == m_Keys.Length - 1) return 0f;
+			float dt = m_Keys[i + 1].time - m_Keys[i - 1].time;
+			return dt > 0f ? (m_Keys[i + 1].value - m_Keys[i - 1].value) / dt : 0f;
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
+			AnimationCurve curve = new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+			curve.m_Linear = true;
+			return curve;
+		}
+
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {
+			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+		}
+	}
+}
