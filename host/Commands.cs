@@ -104,7 +104,7 @@ public static class Commands {
 	static MemberInfo[] Members(Type type) {
 		Type[] bases = { typeof(UnityEngine.Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour) };
 		return type.GetMembers(BindingFlags.Instance | BindingFlags.Public)
-			.Where(m => (m is FieldInfo || m is PropertyInfo && ((PropertyInfo)m).GetIndexParameters().Length == 0) && !bases.Contains(m.DeclaringType))
+			.Where(m => (m is FieldInfo || m is PropertyInfo && ((PropertyInfo)m).GetIndexParameters().Length == 0) && !bases.Contains(m.DeclaringType) && m.Name != "material")
 			.ToArray();
 	}
 
@@ -143,7 +143,8 @@ public static class Commands {
 			if (member == null) continue;
 			Type type = member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
 			object value;
-			if (type.IsEnum) value = Enum.Parse(type, text, true);
+			if (text == "null" && !type.IsValueType) value = null;
+			else if (type.IsEnum) value = Enum.Parse(type, text, true);
 			else if (type == typeof(Vector3)) {
 				float[] xyz = text.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
 				value = new Vector3(xyz[0], xyz[1], xyz[2]);

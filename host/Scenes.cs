@@ -168,6 +168,7 @@ public static class Scenes {
 		MakeTerrain();
 		Track track = Make<Track>("Track");
 		track.positions = TrackPositions();
+		track.offset = 0.6f;
 		Vector3[] positions = track.positions;
 
 		GameScript game = Make<GameScript>("GameScript");
