@@ -28,6 +28,7 @@ public sealed class Harness : IDisposable {
 		Application.systemLanguage = SystemLanguage.Swedish;
 		Debug.isDebugBuild = false;
 		FB.accountFile = Path.Combine(AppContext.BaseDirectory, "account.json");
+		FB.Logout();
 		Relaunch(scene);
 	}
 
@@ -50,7 +51,6 @@ public sealed class Harness : IDisposable {
 		Engine.Reset();
 		Application.isPlaying = true;
 		PlayerPrefs.file = prefsFile;
-		FB.Logout();
 		FB.deepLink = string.Empty;
 		FlurryAndroid.records.Clear();
 		EtceteraAndroid.AnswerAlert(false);
@@ -110,9 +110,14 @@ public sealed class Harness : IDisposable {
 		Assert.Contains("view: ResultView", Screen());
 	}
 
-	public static string Line(string screen, string prefix) {
-		Match match = Regex.Match(screen, "^" + Regex.Escape(prefix) + "(.*)$", RegexOptions.Multiline);
+	/// <summary>The rest of the screen's first line that starts with the prefix, or null.</summary>
+	public string Shown(string prefix) {
+		Match match = Regex.Match(Screen(), "^" + Regex.Escape(prefix) + "(.*)$", RegexOptions.Multiline);
 		return match.Success ? match.Groups[1].Value.Trim() : null;
+	}
+
+	public static T Get<T>(string name) where T : Component {
+		return Engine.Find(name).GetComponent<T>();
 	}
 
 	public void Dispose() {
