@@ -100,7 +100,8 @@ public class RaceTests {
 			Assert.DoesNotContain("null", recorded);
 			RaceData data = Json.decode<RaceData>(recorded);
 			Assert.Equal(0, data.lane);
-			Assert.Contains(data.inputEvents, e => e.f == 100 && e.l != null && e.v != null);
+			int[] snapshots = data.inputEvents.Where(e => e.l != null && e.v != null).Select(e => e.f).ToArray();
+			Assert.Equal(Enumerable.Repeat(100, snapshots.Length - 1), snapshots.Skip(1).Select((f, i) => f - snapshots[i]));
 			Assert.Contains(data.inputEvents, e => e.p == 0 && e.l == null);
 		}
 	}
