@@ -62,7 +62,7 @@ public static class Commands {
 	}
 
 	static bool Tappable(GameObject go) {
-		return go.GetComponent<MonoBehaviour>() != null && go.GetComponents<Component>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+		return go.GetComponents<Component>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 	}
 
 	static void Tap(string name) {

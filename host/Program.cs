@@ -32,6 +32,7 @@ public static class Program {
 		}
 		Scenes.Register();
 		Engine.LoadScene(scene);
+		Engine.Frame();
 		string line;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null) Commands.Execute(line);
 		PlayerPrefs.Save();

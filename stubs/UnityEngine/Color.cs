@@ -13,28 +13,14 @@ namespace UnityEngine {
 			this.a = a;
 		}
 
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92f, 0.016f, 1f); } }
 		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		// Approximate, as Unity's (compared as a 4-vector).
-		public static bool operator ==(Color p, Color q) {
-			float dr = p.r - q.r, dg = p.g - q.g, db = p.b - q.b, da = p.a - q.a;
-			return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-		}
-
-		public static bool operator !=(Color p, Color q) { return !(p == q); }
 
 		public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
-		public override bool Equals(object other) { return other is Color && Equals((Color)other); }
-		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -71,9 +57,6 @@ namespace UnityEngine {
 			m_Extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -95,7 +78,6 @@ namespace UnityEngine {
 
 	public class AnimationCurve {
 		Keyframe[] m_Keys;
-		bool m_Linear;	// set by Linear(): straight lines between keys instead of the smooth curve
 
 		public AnimationCurve(params Keyframe[] keys) {
 			this.keys = keys;
@@ -121,7 +103,6 @@ namespace UnityEngine {
 			float dt = k1.time - k0.time;
 			if (dt <= 0f) return k1.value;
 			float s = (time - k0.time) / dt;
-			if (m_Linear) return k0.value + (k1.value - k0.value) * s;
 			// Cubic Hermite; each key's slope comes from its neighbours, flat at the first and last key.
 			float m0 = Slope(i) * dt, m1 = Slope(i + 1) * dt;
 			float s2 = s * s, s3 = s2 * s;
@@ -132,12 +113,6 @@ namespace UnityEngine {
 			if (i == 0 || i == m_Keys.Length - 1) return 0f;
 			float dt = m_Keys[i + 1].time - m_Keys[i - 1].time;
 			return dt > 0f ? (m_Keys[i + 1].value - m_Keys[i - 1].value) / dt : 0f;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-			AnimationCurve curve = new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-			curve.m_Linear = true;
-			return curve;
 		}
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {

@@ -121,7 +121,7 @@ namespace UnityEngine {
 			if (loading) return;
 			WakeComponents(go);
 			foreach (Transform child in go.transform.children.ToArray()) {
-				if (child.gameObject.activeSelf && child.gameObject.activeInHierarchy) Activate(child.gameObject);
+				if (child.gameObject.activeSelf) Activate(child.gameObject);
 			}
 		}
 

@@ -1,9 +1,8 @@
 // Stands in for Unity's maths types (UnityEngine), which can't be had here.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
-	public struct Quaternion : IEquatable<Quaternion> {
+	public struct Quaternion {
 		public float x, y, z, w;
 
 		public Quaternion(float x, float y, float z, float w) {
@@ -126,8 +125,6 @@ namespace UnityEngine {
 			return Normalize(new Quaternion(a.x * u + b.x * v, a.y * u + b.y * v, a.z * u + b.z * v, a.w * u + b.w * v));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
 		static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
 			float cos = Dot(a, b);
 			if (cos < 0f) {
@@ -158,18 +155,6 @@ namespace UnityEngine {
 			Vector3 u = new Vector3(q.x, q.y, q.z);
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
-		}
-
-		// As Unity: equal when the dot product is above 0.999999 (so q and -q differ).
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
-		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
-		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
 		}
 	}
 }
