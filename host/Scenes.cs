@@ -71,6 +71,15 @@ public static class Scenes {
 		return terrain;
 	}
 
+	/// <summary>Rolling hills up to 30 units high.</summary>
+	static void Hills(Terrain terrain) {
+		float[,] heights = new float[65, 65];
+		for (int z = 0; z < 65; z++) {
+			for (int x = 0; x < 65; x++) heights[z, x] = 0.025f * (1 + Mathf.Sin(x * 0.3f) * Mathf.Cos(z * 0.2f));
+		}
+		terrain.terrainData.SetHeights(0, 0, heights);
+	}
+
 	static void BuildSplash() {
 		SplashController splash = Make<SplashController>("Splash");
 		splash.gameObject.AddComponent<UISprite>().spriteName = "splash_logo";
@@ -384,7 +393,8 @@ public static class Scenes {
 	}
 
 	static void BuildRoad() {
-		MakeTerrain();
+		Terrain terrain = MakeTerrain();
+		Hills(terrain);
 		GameObject mainCamera = Make("MainCamera");
 		mainCamera.tag = "MainCamera";
 		mainCamera.AddComponent<Camera>();
@@ -393,6 +403,7 @@ public static class Scenes {
 			new Vector3(100, 0, 100), new Vector3(150, 0, 120), new Vector3(200, 0, 180), new Vector3(260, 0, 200),
 			new Vector3(320, 0, 170), new Vector3(380, 0, 200), new Vector3(420, 0, 260)
 		};
+		for (int i = 0; i < road.markers.Length; i++) road.markers[i].y = terrain.SampleHeight(road.markers[i]);
 		RoadObjectScript roadObject = Make<RoadObjectScript>("RoadObject");
 		roadObject.surfaceOpacity = 0.8f;
 		MarkerScript marker = Make<MarkerScript>("Marker1");

@@ -12,9 +12,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Facebook {
 	public enum HttpMethod {
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }
 

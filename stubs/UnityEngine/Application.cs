@@ -92,8 +92,6 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode {
-		None,
-		Space,
 		Escape
 	}
 
@@ -255,10 +253,6 @@ namespace UnityEngine {
 		/// <summary>The upper bound is excluded, as in Unity's integer Range.</summary>
 		public static int Range(int min, int max) {
 			return max <= min ? min : random.Next(min, max);
-		}
-
-		public static float Range(float min, float max) {
-			return min + value * (max - min);
 		}
 	}
 

@@ -3,6 +3,7 @@
 // heard; each keeps the state the scripts set and computes what they read.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine {
 	public class Material : Object {
@@ -176,9 +177,9 @@ namespace UnityEngine {
 			if (value && !was) Fire(name);
 		}
 
-		public float GetFloat(string name) {
-			float value;
-			return floats.TryGetValue(name, out value) ? value : 0f;
+		/// <summary>The parameters as set so far, for the inspector.</summary>
+		public string parameters {
+			get { return string.Join(", ", bools.Select(p => p.Key + "=" + p.Value).Concat(floats.Select(p => p.Key + "=" + p.Value.ToString("0.##")))); }
 		}
 
 		public void SetFloat(string name, float value) {

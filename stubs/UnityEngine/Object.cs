@@ -40,10 +40,6 @@ namespace UnityEngine {
 		internal virtual Object Clone() {
 			return (Object)MemberwiseClone();
 		}
-
-		public override string ToString() {
-			return name + " (" + GetType().Name + ")";
-		}
 	}
 
 	public sealed class GameObject : Object {
@@ -140,10 +136,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() {
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type) {
-			return gameObject.GetComponent(type);
 		}
 
 		public Renderer renderer {

@@ -12,7 +12,6 @@ using System.Text;
 namespace UnityEngine {
 	public class WWW : YieldInstruction, IDisposable {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-		public string url;
 		public string text = string.Empty;
 		public string error;
 
@@ -20,7 +19,6 @@ namespace UnityEngine {
 		}
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
-			this.url = url;
 			try {
 				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (postData != null) request.Content = new ByteArrayContent(postData);
@@ -70,7 +68,6 @@ namespace UnityEngine {
 	}
 
 	public class AsyncOperation : YieldInstruction {
-		public bool isDone = true;
 	}
 
 	public class ResourceRequest : AsyncOperation {
