@@ -179,7 +179,7 @@ namespace UnityEngine {
 
 		/// <summary>The parameters as set so far, for the inspector.</summary>
 		public string parameters {
-			get { return string.Join(", ", bools.Select(p => p.Key + "=" + p.Value).Concat(floats.Select(p => p.Key + "=" + p.Value.ToString("0.##")))); }
+			get { return string.Join(", ", bools.Select(p => p.Key + "=" + p.Value).Concat(floats.Select(p => p.Key + "=" + p.Value.ToString("0.##"))).Concat(triggers.Select(t => t + " (trigger)"))); }
 		}
 
 		public void SetFloat(string name, float value) {
