@@ -77,6 +77,7 @@ public static class Commands {
 	/// <summary>The current view, the open alert, then every visible label, sprite and tappable object.</summary>
 	static void Screen() {
 		Console.WriteLine("scene: " + Engine.sceneName);
+		Console.WriteLine("time: " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s, timeScale " + Time.timeScale);
 		if (Menus.instance != null && Engine.objects.Contains(Menus.instance.gameObject) && Menus.instance.currentView != null) Console.WriteLine("view: " + Menus.instance.currentView.name);
 		if (EtceteraAndroid.openAlert != null) Console.WriteLine("alert: " + EtceteraAndroid.openAlert);
 		foreach (GameObject go in Engine.objects) {

@@ -61,12 +61,12 @@ public class StartTests {
 	public void TwoTouchesSpeedUpADevelopmentBuild() {
 		using (Harness game = new Harness()) {
 			game.Run("touch 2", "wait 0.1");
-			Assert.Equal(1, Time.timeScale);
+			Assert.Equal("1", game.Shown("time: ").Split(' ')[3]);
 			Debug.isDebugBuild = true;
 			game.Run("wait 0.1");
-			Assert.Equal(10, Time.timeScale);
+			Assert.Equal("10", game.Shown("time: ").Split(' ')[3]);
 			game.Run("touch 1", "wait 0.5");
-			Assert.Equal(1, Time.timeScale);
+			Assert.Equal("1", game.Shown("time: ").Split(' ')[3]);
 		}
 	}
 
