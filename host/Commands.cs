@@ -95,6 +95,7 @@ public static class Commands {
 
 	static string Format(object value) {
 		if (value == null) return "null";
+		if (value is Material && ((Material)value).GetTexture("_MainTex") != null) return ((Material)value).name + " with texture " + ((Material)value).GetTexture("_MainTex").name;
 		if (value is UnityEngine.Object) return ((UnityEngine.Object)value).name;
 		if (value is string) return (string)value;
 		if (value is IEnumerable) return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Format)) + "]";

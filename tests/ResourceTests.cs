@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -115,7 +116,8 @@ public class ResourceTests {
 			string output = game.Run("set PlayerName.label null", "wait 0.1");
 			Assert.Contains("Exception: NullReferenceException", output);
 			Assert.Contains(FlurryAndroid.records, r => r.StartsWith("error Exception: NullReferenceException"));
-			Assert.True(Time.time > 5);
+			AnalyticsManager.logEvent("Lap", new Dictionary<string, string> { { "lap", "2" } }, true);
+			Assert.Equal("timed event Lap {lap=2}", FlurryAndroid.records.Last());
 		}
 	}
 }

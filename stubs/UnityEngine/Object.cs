@@ -204,7 +204,10 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute {
+		public string menuName;
+
 		public AddComponentMenu(string menuName) {
+			this.menuName = menuName;
 		}
 	}
 

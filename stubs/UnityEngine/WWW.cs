@@ -14,6 +14,7 @@ namespace UnityEngine {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		public string text = string.Empty;
 		public string error;
+		HttpResponseMessage response;
 
 		public WWW(string url) : this(url, null, null) {
 		}
@@ -28,18 +29,19 @@ namespace UnityEngine {
 						else request.Headers.TryAddWithoutValidation(header.Key, header.Value);
 					}
 				}
-				using (HttpResponseMessage response = client.Send(request))
-				using (StreamReader reader = new StreamReader(response.Content.ReadAsStream(), Encoding.UTF8)) {
-					text = reader.ReadToEnd();
-					if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
-				}
+				response = client.Send(request);
+				text = new StreamReader(response.Content.ReadAsStream(), Encoding.UTF8).ReadToEnd();
+				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e) {
 				error = e.Message;
 			}
 		}
 
+		/// <summary>Releases the download.</summary>
 		public void Dispose() {
+			if (response != null) response.Dispose();
+			response = null;
 		}
 
 		public static string EscapeURL(string s) {
