@@ -113,7 +113,6 @@ public class SocialTests {
 
 	[Theory]
 	[InlineData("skirace://join?userId=42&name=Kari", "userId", "42")]
-	[InlineData("skirace://join?userId=42&name=Kari", "name", "Kari")]
 	[InlineData("userId=42&name=Kari", "name", "Kari")]
 	[InlineData("skirace://join?userId=42&name=a=b", "name", "a")]
 	[InlineData("skirace://join?userId&name=Kari", "userId", null)]

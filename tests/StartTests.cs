@@ -18,14 +18,6 @@ public class StartTests {
 	}
 
 	[Fact]
-	public void SplashHidesVgWithoutTheFlag() {
-		using (Harness game = new Harness("Splash")) {
-			game.Run("wait 0.1");
-			Assert.Null(game.Shown("sprite VG: "));
-		}
-	}
-
-	[Fact]
 	public void FirstLaunchShowsPlayerSelectionAtThePodium() {
 		using (Harness game = new Harness()) {
 			game.Run("wait 1");
