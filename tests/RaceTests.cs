@@ -38,6 +38,17 @@ public class RaceTests {
 	}
 
 	[Fact]
+	public void TutorialEndLeadsToTheJoinViewWhenFacebookIsLinked() {
+		using (Harness game = new Harness()) {
+			game.RegisterGuest();
+			ServerManager.instance.StartCoroutine(ServerManager.instance.RegisterWithFacebookCR("Kari", "Nordmann", "1001"));
+			game.Drive();
+			game.Run("wait 2");
+			Assert.Equal("JoinView", game.Shown("view: "));
+		}
+	}
+
+	[Fact]
 	public void MainViewShowsCountryScoresVsBarAndKeepsTheSoundToggle() {
 		using (Harness game = new Harness()) {
 			game.ToMainView();
