@@ -150,7 +150,7 @@ namespace UnityEngine {
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		List<string> triggers = new List<string>();
-		List<KeyValuePair<string, KeyValuePair<float, string>>> events = new List<KeyValuePair<string, KeyValuePair<float, string>>>();
+		List<(string parameter, float delay, string message)> events = new List<(string parameter, float delay, string message)>();
 
 		public static int StringToHash(string name) {
 			int hash = unchecked((int)2166136261);
@@ -163,7 +163,7 @@ namespace UnityEngine {
 		}
 
 		public void AddEvent(string parameter, float delay, string message) {
-			events.Add(new KeyValuePair<string, KeyValuePair<float, string>>(parameter, new KeyValuePair<float, string>(delay, message)));
+			events.Add((parameter, delay, message));
 		}
 
 		public bool GetBool(string name) {
@@ -198,10 +198,8 @@ namespace UnityEngine {
 
 		void Fire(string parameter) {
 			if (!enabled) return;
-			foreach (KeyValuePair<string, KeyValuePair<float, string>> e in events) {
-				if (e.Key != parameter) continue;
-				string message = e.Value.Value;
-				Engine.Schedule(null, e.Value.Key, -1f, message, () => gameObject.SendMessage(message));
+			foreach ((string parameter, float delay, string message) e in events) {
+				if (e.parameter == parameter) Engine.Schedule(null, e.delay, -1f, e.message, () => gameObject.SendMessage(e.message));
 			}
 		}
 	}
