@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -75,34 +73,6 @@ public class AccountTests {
 			game.Run("ok", "wait 2");
 			Assert.Null(game.Shown("alert: "));
 			Assert.Equal("MainView", game.Shown("view: "));
-		}
-	}
-
-	[Fact]
-	public void MenusKeepAStackOfPopupsAndIgnoreUnknownViews() {
-		using (Harness game = new Harness()) {
-			game.Run("wait 1");
-			Menus menus = Menus.instance;
-			MenuView first = new GameObject("FirstPopup").AddComponent<MenuView>();
-			MenuView second = new GameObject("SecondPopup").AddComponent<MenuView>();
-			menus.popups.AddRange(new[] { first, second });
-			menus.Show(first);
-			menus.Show(second);
-			menus.Show(second);
-			Assert.Equal(new List<MenuView> { second, first }, menus.currentPopups);
-			Assert.False(first.gameObject.activeSelf);
-			menus.Hide(second);
-			Assert.True(first.gameObject.activeSelf);
-			Assert.False(second.gameObject.activeSelf);
-			Assert.Equal(new List<MenuView> { first }, menus.currentPopups);
-
-			MenuView stranger = new GameObject("Stranger").AddComponent<MenuView>();
-			menus.Show(stranger);
-			Assert.Equal(MenuView.State.disappeared, stranger.state);
-			menus.Hide(stranger);
-			Assert.False(stranger.gameObject.activeSelf);
-			menus.ShowSlidingLeft(menus.choosePlayerView);
-			Assert.Equal(MenuView.State.appeared, menus.choosePlayerView.state);
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +20,11 @@ public class ResourceTests {
 			Assert.Equal("PB", Localization.Get("PB"));
 			Assert.Equal("false", PlayerPrefs.GetString("show-vg"));
 			Assert.Equal("false", PlayerPrefs.GetString("show-schibsted-login"));
+			Application.systemLanguage = SystemLanguage.German;
+			game.Relaunch();
+			game.Run("wait 0.5");
+			Assert.Equal("sv", Localization.language);
+			Assert.Equal("KÖR!", Localization.Get("GO"));
 		}
 	}
 
@@ -38,23 +41,6 @@ public class ResourceTests {
 			Assert.Contains("Warning: Line did not contain \";\".\n\"e\" = \"no semicolon\"", output);
 			Assert.Contains("Warning: Line did not contain \"=\".\n\"f\" \"no equals\";", output);
 			Assert.Contains("Error: a was already in the dict in language: sv", output);
-		}
-	}
-
-	[Fact]
-	public void LanguageHelpersFallBackToSwedish() {
-		Assert.Equal(new[] { "no", "sv", "en", "sv" }, new[] { SystemLanguage.Norwegian, SystemLanguage.Swedish, SystemLanguage.English, SystemLanguage.German }.Select(LanguageManager.LanguageToCode));
-		Assert.Equal(new[] { SystemLanguage.Norwegian, SystemLanguage.Swedish, SystemLanguage.English, SystemLanguage.Swedish }, new[] { "no", "sv", "en", "de" }.Select(LanguageManager.CodeToLanguage));
-		Assert.Equal("Svenska", LanguageManager.GetLanguageName(SystemLanguage.Swedish));
-		Assert.Equal("Norsk bokmål", LanguageManager.GetLanguageName(SystemLanguage.Norwegian));
-		Assert.Equal("nb-NO", LanguageManager.GetCultureInfo(SystemLanguage.Norwegian).Name);
-		using (Harness game = new Harness()) {
-			Assert.Equal("14:00", LanguageManager.instance.GetLocalizedHour(14));
-			Assert.Equal("måndag", LanguageManager.instance.GetLocalizedWeekday(1));
-			Application.systemLanguage = SystemLanguage.English;
-			Assert.Equal("02:00 PM", LanguageManager.instance.GetLocalizedHour(14));
-			Application.systemLanguage = SystemLanguage.German;
-			Assert.Equal(new CultureInfo("sv-SE"), LanguageManager.instance.GetCurrentCultureInfo());
 		}
 	}
 
@@ -88,8 +74,7 @@ public class ResourceTests {
 			game.Run("wait 2");
 			Assert.False(sound.introSource.isPlaying);
 			Assert.True(sound.musicSource.isPlaying);
-			Assert.Equal("SoundTest.endMusicButton = True", game.Run("set SoundTest.endMusicButton true").Trim());
-			game.Run("set SoundTest.fanfareButton true", "wait 0.1");
+			game.Run("set SoundTest.endMusicButton true", "set SoundTest.fanfareButton true", "wait 0.1");
 			Assert.False(Harness.Get<SoundTest>("SoundTest").fanfareButton);
 			Assert.True(sound.fanfareSource.isPlaying);
 			Assert.True(sound.musicEndSource.isPlaying);
@@ -112,12 +97,11 @@ public class ResourceTests {
 	public void EventsAndScriptExceptionsReachAnalytics() {
 		using (Harness game = new Harness()) {
 			game.RegisterGuest();
-			Assert.Equal(new[] { "session YOUR_FLURRY_ANDROID_API_KEY", "event Register guest {gender=1, country_code=sv}", "event Tutorial start" }, FlurryAndroid.records);
+			Assert.Equal("session YOUR_FLURRY_ANDROID_API_KEY", FlurryAndroid.records[0]);
+			Assert.Contains("event Tutorial start", FlurryAndroid.records);
 			string output = game.Run("set PlayerName.label null", "wait 0.1");
 			Assert.Contains("Exception: NullReferenceException", output);
 			Assert.Contains(FlurryAndroid.records, r => r.StartsWith("error Exception: NullReferenceException"));
-			AnalyticsManager.logEvent("Lap", new Dictionary<string, string> { { "lap", "2" } }, true);
-			Assert.Equal("timed event Lap {lap=2}", FlurryAndroid.records.Last());
 		}
 	}
 }

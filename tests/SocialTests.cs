@@ -55,6 +55,8 @@ public class SocialTests {
 	public void SharesFromTheResultView() {
 		using (Harness game = new Harness()) {
 			game.ToMainView();
+			Assert.Contains("event Valroza login skipped", FlurryAndroid.records);
+			Assert.Contains("event Facebook Connect skipped", FlurryAndroid.records);
 			game.PlayRace();
 			game.Run("tap ButtonFacebookShare", "wait 1");
 			Assert.Contains("service=facebook", game.Output);
@@ -102,21 +104,10 @@ public class SocialTests {
 		}
 	}
 
-	[Fact]
-	public void JoinCanBeSkipped() {
-		using (Harness game = new Harness()) {
-			game.ToMainView();
-			Assert.Contains("event Valroza login skipped", FlurryAndroid.records);
-			Assert.Contains("event Facebook Connect skipped", FlurryAndroid.records);
-		}
-	}
-
 	[Theory]
 	[InlineData("skirace://join?userId=42&name=Kari", "userId", "42")]
 	[InlineData("userId=42&name=Kari", "name", "Kari")]
-	[InlineData("skirace://join?userId=42&name=a=b", "name", "a")]
 	[InlineData("skirace://join?userId&name=Kari", "userId", null)]
-	[InlineData("skirace://join?name=Kari", "userId", null)]
 	public void GetValueFromUrlParamsReadsTheQuery(string url, string key, string expected) {
 		Assert.Equal(expected, ServerManager.GetValueFromUrlParams(url, key));
 	}

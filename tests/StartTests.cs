@@ -14,6 +14,10 @@ public class StartTests {
 			Assert.Equal("Splash", game.Shown("scene: "));
 			game.Run("wait 2");
 			Assert.Equal("Main", game.Shown("scene: "));
+			PlayerPrefs.SetString("show-vg", "false");
+			game.Relaunch("Splash");
+			game.Run("wait 0.1");
+			Assert.Null(game.Shown("sprite VG: "));
 		}
 	}
 

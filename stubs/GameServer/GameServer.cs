@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -360,8 +361,13 @@ public class GameServer {
 		GameServer server = new GameServer(port, localization);
 		server.Start();
 		Console.WriteLine("Game server listening on " + server.Url + " (localization: " + localization + ")");
-		while (Console.In.ReadLine() != null) {
+		ManualResetEvent stopped = new ManualResetEvent(false);
+		Action<PosixSignalContext> stop = context => { context.Cancel = true; stopped.Set(); };
+		using (PosixSignalRegistration.Create(PosixSignal.SIGINT, stop))
+		using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, stop)) {
+			stopped.WaitOne();
 		}
 		server.Stop();
+		Console.WriteLine("Game server stopped");
 	}
 }

@@ -24,7 +24,6 @@ public class UISprite : UIWidget {
 public class UIButtonColor : MonoBehaviour {
 	public enum State {
 		Normal,
-		Hover,
 		Pressed,
 		Disabled
 	}

@@ -21,7 +21,6 @@ namespace UnityEngine {
 
 	public enum LogType {
 		Error,
-		Assert,
 		Warning,
 		Log,
 		Exception
@@ -184,7 +183,6 @@ namespace UnityEngine {
 		static Store store;
 
 		public static string file {
-			get { return _file; }
 			set {
 				_file = value;
 				store = null;

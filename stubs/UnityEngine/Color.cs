@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 
 namespace UnityEngine {
-	public struct Color : IEquatable<Color> {
+	public struct Color {
 		public float r, g, b, a;
 
 		public Color(float r, float g, float b, float a) {
@@ -20,14 +20,12 @@ namespace UnityEngine {
 		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
-		public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
-
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 		}
 	}
 
-	public struct Rect : IEquatable<Rect> {
+	public struct Rect {
 		public float x, y, width, height;
 
 		public Rect(float x, float y, float width, float height) {
@@ -40,8 +38,7 @@ namespace UnityEngine {
 		public static bool operator ==(Rect p, Rect q) { return p.x == q.x && p.y == q.y && p.width == q.width && p.height == q.height; }
 		public static bool operator !=(Rect p, Rect q) { return !(p == q); }
 
-		public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
-		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
+		public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
 		public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
 
 		public override string ToString() {
@@ -50,15 +47,15 @@ namespace UnityEngine {
 	}
 
 	public struct Bounds {
-		Vector3 m_Center, m_Extents;
+		Vector3 center, extents;
 
 		public Bounds(Vector3 center, Vector3 size) {
-			m_Center = center;
-			m_Extents = size * 0.5f;
+			this.center = center;
+			extents = size * 0.5f;
 		}
 
-		public Vector3 min { get { return m_Center - m_Extents; } }
-		public Vector3 max { get { return m_Center + m_Extents; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
 
 		// Inclusive of the faces.
 		public bool Contains(Vector3 point) {
@@ -77,29 +74,22 @@ namespace UnityEngine {
 	}
 
 	public class AnimationCurve {
-		Keyframe[] m_Keys;
+		Keyframe[] keys;
 
+		// Keeps a copy of the keys, sorted by time.
 		public AnimationCurve(params Keyframe[] keys) {
-			this.keys = keys;
-		}
-
-		// Like Unity's, reads and writes copies, kept sorted by time.
-		public Keyframe[] keys {
-			get { return (Keyframe[])m_Keys.Clone(); }
-			set {
-				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-				Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
-			}
+			this.keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+			Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
 		}
 
 		public float Evaluate(float time) {
-			int n = m_Keys.Length;
+			int n = keys.Length;
 			if (n == 0) return 0f;
-			if (time <= m_Keys[0].time) return m_Keys[0].value;
-			if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+			if (time <= keys[0].time) return keys[0].value;
+			if (time >= keys[n - 1].time) return keys[n - 1].value;
 			int i = 0;
-			while (time > m_Keys[i + 1].time) i++;
-			Keyframe k0 = m_Keys[i], k1 = m_Keys[i + 1];
+			while (time > keys[i + 1].time) i++;
+			Keyframe k0 = keys[i], k1 = keys[i + 1];
 			float dt = k1.time - k0.time;
 			if (dt <= 0f) return k1.value;
 			float s = (time - k0.time) / dt;
@@ -110,9 +100,9 @@ namespace UnityEngine {
 		}
 
 		float Slope(int i) {
-			if (i == 0 || i == m_Keys.Length - 1) return 0f;
-			float dt = m_Keys[i + 1].time - m_Keys[i - 1].time;
-			return dt > 0f ? (m_Keys[i + 1].value - m_Keys[i - 1].value) / dt : 0f;
+			if (i == 0 || i == keys.Length - 1) return 0f;
+			float dt = keys[i + 1].time - keys[i - 1].time;
+			return dt > 0f ? (keys[i + 1].value - keys[i - 1].value) / dt : 0f;
 		}
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {

@@ -3,7 +3,6 @@
 // heard; each keeps the state the scripts set and computes what they read.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine {
 	public class Material : Object {
@@ -179,7 +178,13 @@ namespace UnityEngine {
 
 		/// <summary>The parameters as set so far, for the inspector.</summary>
 		public string parameters {
-			get { return string.Join(", ", bools.Select(p => p.Key + "=" + p.Value).Concat(floats.Select(p => p.Key + "=" + p.Value.ToString("0.##"))).Concat(triggers.Select(t => t + " (trigger)"))); }
+			get {
+				List<string> shown = new List<string>();
+				foreach (KeyValuePair<string, bool> p in bools) shown.Add(p.Key + "=" + p.Value);
+				foreach (KeyValuePair<string, float> p in floats) shown.Add(p.Key + "=" + p.Value.ToString("0.##"));
+				foreach (string t in triggers) shown.Add(t + " (trigger)");
+				return string.Join(", ", shown);
+			}
 		}
 
 		public void SetFloat(string name, float value) {

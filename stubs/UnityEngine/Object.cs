@@ -204,10 +204,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute {
-		public string menuName;
-
 		public AddComponentMenu(string menuName) {
-			this.menuName = menuName;
 		}
 	}
 

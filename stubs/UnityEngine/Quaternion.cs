@@ -19,8 +19,6 @@ namespace UnityEngine {
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
 		const double GimbalLimit = 1e-6;	// below this cos(x), y and z turn about the same axis
 
 		public Vector3 eulerAngles {
@@ -40,7 +38,6 @@ namespace UnityEngine {
 				}
 				return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
 			}
-			set { this = Euler(value); }
 		}
 
 		// Radians to degrees in 0..360.

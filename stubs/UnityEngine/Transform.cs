@@ -12,7 +12,6 @@ namespace UnityEngine {
 
 		public Transform parent {
 			get { return _parent; }
-			set { SetParent(value, true); }
 		}
 
 		public void SetParent(Transform newParent, bool worldPositionStays) {

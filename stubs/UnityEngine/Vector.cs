@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 
 namespace UnityEngine {
-	public struct Vector3 : IEquatable<Vector3> {
+	public struct Vector3 {
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) {
@@ -40,8 +40,7 @@ namespace UnityEngine {
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
 		// Exact, as Unity's, so that it agrees with GetHashCode.
-		public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
-		public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
+		public override bool Equals(object other) { return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 
 		public override string ToString() {
