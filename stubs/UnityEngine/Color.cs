@@ -38,7 +38,7 @@ namespace UnityEngine {
 		public static bool operator ==(Rect p, Rect q) { return p.x == q.x && p.y == q.y && p.width == q.width && p.height == q.height; }
 		public static bool operator !=(Rect p, Rect q) { return !(p == q); }
 
-		public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
+		public override bool Equals(object other) { return other is Rect r && x.Equals(r.x) && y.Equals(r.y) && width.Equals(r.width) && height.Equals(r.height); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
 
 		public override string ToString() {
