@@ -17,6 +17,7 @@ public class ButtonTwitterShare : MonoBehaviour {
 	IEnumerator OpenTwitter () {
 		// Disabled during the wait so repeated taps cannot queue several share attempts.
 		button.enabled = false;
+		mIsAppLeft = false;
 		Application.OpenURL("twitter://post?message="+WWW.EscapeURL(Localization.Get("twitter-message")));
 		yield return new WaitForSeconds(1f);
 		button.enabled = true;

@@ -148,6 +148,8 @@ public class CameraController : MonoBehaviour {
 		offset = finish.offset;
 		ahead = finish.ahead;
 		offsetHeight = finish.offsetHeight;
+		// While playing, the height follows the skier's lean.
+		if (Application.isPlaying) offset.y = offsetHeight - skier.angle * 0.2f;
 		targetPosition = target.transform.TransformPoint(offset);
 		// Without a track it looks straight along the skier's facing.
 		if (Track.instance == null) lookTarget = target.position + target.forward * ahead;
@@ -156,9 +158,6 @@ public class CameraController : MonoBehaviour {
 		if (Application.isPlaying) {
 			transform.position = Vector3.Lerp(transform.position, targetPosition, Time.fixedDeltaTime * 6f);
 			transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, Time.fixedDeltaTime * 6f);
-			// The height change applies on the next step, because offset is reset from the finish
-			// settings at the start of each step.
-			offset.y = offsetHeight - skier.angle * 0.2f;
 		} else {
 			transform.position = targetPosition;
 			transform.rotation = targetRotation;

@@ -96,10 +96,11 @@
 		
 		private void TweenMenuView(float duration, Vector3 fromPosition, Vector3 toPosition, EventDelegate.Callback onFinished)
 		{
-			// Reuses one tween per view; the onFinished callback is added as one-shot so callbacks
-			// do not pile up across slides.
+			// Reuses one tween per view; the callback of a slide still running is dropped, so only
+			// the newest slide finishes the view.
 			TweenPosition tween = NGUITools.AddMissingComponent<TweenPosition>(gameObject);
 			tween.ResetToBeginning();
+			tween.onFinished.Clear();
 			tween.from = fromPosition;
 			tween.to = toPosition;
 			tween.duration = duration;

@@ -98,7 +98,7 @@ public class RoadScripts : MonoBehaviour {
 				elDist += iDist;
 				
 				newPos += dir * iDist;
-				newPos = points[k] + dir * iDist;
+				newPos = points[k+1] - dir * iDist;
 				el = k;																		// set elapsed
 				break;
 			} 

@@ -191,13 +191,13 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeLogin = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			// Blocks until any alert is clicked or cancelled. The retry's response replaces this
 			// one before it reaches the caller.
 			while (!resumeLogin)
 				yield return null;
 			
-			resumeLogin = false;
 			yield return  StartCoroutine(LoginCR(value =>
 			{
 				response = value;
@@ -259,11 +259,11 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeRegisterAsGuest = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeRegisterAsGuest)
 				yield return null;
 			
-			resumeRegisterAsGuest = false;
 			yield return StartCoroutine(RegisterAsGuestCR(gender, country_code));
 		}
 	}
@@ -310,11 +310,11 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeRegisterWithFacebook = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeRegisterWithFacebook)
 				yield return null;
 			
-			resumeRegisterWithFacebook = false;
 			yield return StartCoroutine(RegisterWithFacebookCR(firstname, lastname, facebook_id));
 		}
 	}
@@ -359,11 +359,11 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeRegisterWithSchibsted = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeRegisterWithSchibsted)
 				yield return null;
 			
-			resumeRegisterWithSchibsted = false;
 			yield return StartCoroutine(RegisterWithSchibstedCR(name, schibsted_id));
 		}
 	}
@@ -447,11 +447,11 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeGetRaceData = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeGetRaceData)
 				yield return null;
 			
-			resumeGetRaceData = false;
 			yield return StartCoroutine(GetRaceDataCR());
 		}
 	}
@@ -507,15 +507,16 @@ public class ServerManager : MonoBehaviour
 		}
 		else
 		{
+			resumeFinishRace = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeFinishRace)
 				yield return null;
 			
-			resumeFinishRace = false;
 			yield return StartCoroutine(FinishRaceCR(playerLane, playerTime, opponentTime, racedataAsJson, starts));
+			// The retry has stored its own response.
+			yield break;
 		}
-		// Stored last, after any retries, so ResultViewController reads whatever response this
-		// call ends with.
+		// Stored last, so ResultViewController reads the response of the call that succeeded.
 		finishRaceResponse = response;
 	}
 	
@@ -577,11 +578,11 @@ public class ServerManager : MonoBehaviour
 		
 		if (response.error != 0)
 		{
+			resumeGetHighscore = false;
 			ShowAlert("Error: " + response.error, response.error_desc, Localization.Get("TRY AGAIN"));
 			while (!resumeGetHighscore)
 				yield return null;
 			
-			resumeGetHighscore = false;
 			yield return StartCoroutine(GetHighscoreCR(toplist_type, value =>
 				{ 
 					response = value;

@@ -93,7 +93,7 @@ public class Skier : MonoBehaviour {
 	Vector3 rhs;
 	Vector3 lhs;
 	Vector3 vector2;
-	Vector2 tGoalToPlayerDirection;
+	Vector3 tGoalToPlayerDirection;
 
 	Transform _cachedTransform;
 

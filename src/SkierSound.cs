@@ -100,7 +100,7 @@ public class SkierSound : MonoBehaviour {
 		if (!SoundManager.fxOn) {
 			return;
 		}
-		while (currentPole == poleSource.clip) {
+		while (currentPole == null || currentPole == poleSource.clip) {
 			currentPole = poleClips[Random.Range(0, poleClips.Length)];
 		}
 		poleSource.clip = currentPole;
@@ -112,7 +112,7 @@ public class SkierSound : MonoBehaviour {
 			return;
 		}
 		// Foot clips share stepSource with step clips.
-		while (currentFoot == stepSource.clip) {
+		while (currentFoot == null || currentFoot == stepSource.clip) {
 			currentFoot = footClips[Random.Range(0, footClips.Length)];
 		}
 		stepSource.clip = currentFoot;

@@ -76,7 +76,7 @@ public class Track : MonoBehaviour
 		Vector3 vector1 = worldPosition - curr;
 		Vector3 vector2 = next - curr;
 
-		float t = Vector3.Dot( vector2, vector1 );
+		float t = Vector3.Dot( vector2, vector1 ) / vector2.sqrMagnitude;
 		
 		t = Mathf.Clamp01( t );
 

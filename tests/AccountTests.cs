@@ -73,6 +73,16 @@ public class AccountTests {
 			game.Run("ok", "wait 2");
 			Assert.Null(game.Shown("alert: "));
 			Assert.Equal("MainView", game.Shown("view: "));
+
+			game.Run("tap ButtonMainViewPlay", "wait 6");
+			game.server.Stop();
+			game.Drive();
+			game.Run("wait 2");
+			Assert.NotNull(game.Shown("alert: "));
+			game.server.Start();
+			game.Run("ok", "wait 2");
+			Assert.Equal("ResultView", game.Shown("view: "));
+			Assert.NotNull(game.Shown("label NewPersonalBest: "));
 		}
 	}
 }

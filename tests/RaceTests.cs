@@ -219,6 +219,21 @@ public class RaceTests {
 			Assert.Equal(Skier.State.finished, player.state);
 			Assert.DoesNotContain("event Race finish", FlurryAndroid.records);
 			Assert.Equal(triggers, player.animator.GetTriggers().Length);
+
+			Track track = Track.instance;
+			track.positions = track.positions.Select(p => new Vector3(p.z, p.y, p.x)).ToArray();
+			player.Reset();
+			Vector3 side = player.transform.position - track.positions[0];
+			player.transform.position = track.positions[297] + side;
+			player.transform.LookAt(track.positions[298] + side);
+			player.index = 297;
+			player.state = Skier.State.finishing;
+			player.velocity = player.transform.forward * 10;
+			game.Run("wait 0.1");
+			Assert.Equal(Skier.State.finishing, player.state);
+			game.Run("wait 1.5");
+			Assert.Equal(Skier.State.finished, player.state);
+			Assert.Contains("event Race finish", FlurryAndroid.records);
 		}
 	}
 }

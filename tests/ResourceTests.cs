@@ -82,9 +82,14 @@ public class ResourceTests {
 
 			game.RegisterGuest();
 			AudioClip firstStep = Harness.Get<AudioSource>("StepSound").clip;
-			game.Run("hold", "wait 0.5");
+			game.Run("hold", "wait 0.2");
 			Assert.True(Harness.Get<AudioSource>("PoleSound").isPlaying);
+			Assert.StartsWith("pole", Harness.Get<AudioSource>("PoleSound").clip.name);
+			game.Run("wait 0.3");
 			Assert.NotSame(firstStep, Harness.Get<AudioSource>("StepSound").clip);
+			SkierSound skierSound = GameScript.instance.skierPlayer.GetComponent<SkierSound>();
+			skierSound.Foot();
+			Assert.Contains(skierSound.stepSource.clip, skierSound.footClips);
 			game.Run("wait 6");
 			Assert.True(Harness.Get<AudioSource>("SpeedSound").isPlaying);
 			Assert.True(Harness.Get<AudioSource>("WindSound").isPlaying);

@@ -68,6 +68,7 @@ public class SocialTests {
 
 			string app = "OpenURL: twitter://post?message=" + WWW.EscapeURL(Localization.Get("twitter-message"));
 			string web = "OpenURL: https://twitter.com/home?status=" + WWW.EscapeURL(Localization.Get("twitter-message"));
+			game.Run("pause", "resume");
 			Assert.Contains(app, game.Run("tap ButtonTwitterShare"));
 			Assert.Equal("(disabled)", game.Shown("tap ButtonTwitterShare"));
 			Assert.Contains(web, game.Run("wait 1.1"));
@@ -101,6 +102,11 @@ public class SocialTests {
 			game.Run("wait 1");
 			Assert.Null(game.Shown("tap ButtonJoinFromHighscore"));
 			Assert.Contains("WebView: " + Localization.Get("valroza-contest-rules-page"), game.Run("tap ButtonRules"));
+			Menus.instance.ShowSlidingLeft(Menus.instance.mainView);
+			game.Run("wait 0.2");
+			Menus.instance.ShowSlidingLeft(Menus.instance.highscoreView);
+			game.Run("wait 1");
+			Assert.NotNull(game.Shown("tap ButtonRules"));
 		}
 	}
 
