@@ -82,17 +82,17 @@ public class Skier : MonoBehaviour {
 	float tAngleX;
 	float tAngleZ;
 	float tDistanceToMyTrack;
-	float tSnowDamp1;
-	float tSnowDamp2;
+	float tLaneDamp;
+	float tSnowDamp;
 	float tDistanceFromTrack;
 	float tTurnSpeed;
 	float tMagnitude;
-	float tNum2;
+	float tProjectedDistance;
 	Quaternion tTargetRotation;
 	Vector3 tGoalLineDirection;
 	Vector3 rhs;
 	Vector3 lhs;
-	Vector3 vector2;
+	Vector3 tLineVector;
 	Vector3 tGoalToPlayerDirection;
 
 	Transform _cachedTransform;
@@ -277,21 +277,21 @@ public class Skier : MonoBehaviour {
 			tSpeed -= 0.04f;
 
 			tDistanceToMyTrack = DistancePointLine(cachedTransform.position, Track.instance.GetPositionPlusPerpendicular(index - 1, lane == 0) + Vector3.up * offset, Track.instance.GetPositionPlusPerpendicular(index, lane == 0) + Vector3.up * offset);
-			tSnowDamp1 = 1.0015f;
+			tLaneDamp = 1.0015f;
 			// Drifting from the own lane's segment reduces speed above 9. Within 0.1 of the line
 			// the speed actually grows by 0.15% per step.
 			if (tDistanceToMyTrack > 0.1f) {
-				tSnowDamp1 = 0.999f;
+				tLaneDamp = 0.999f;
 			}
 			if (tDistanceToMyTrack > 0.2f) {
-				tSnowDamp1 = 0.998f;
+				tLaneDamp = 0.998f;
 			}
 			if (tDistanceToMyTrack > 0.4f) {
-				tSnowDamp1 = 0.996f;
+				tLaneDamp = 0.996f;
 			}
 			outsideMyTrack = tDistanceToMyTrack > 0.4f;
 			if (tSpeed > 9f) {
-				tSpeed *= tSnowDamp1;
+				tSpeed *= tLaneDamp;
 			}
 
 			closestPosition = Track.instance.GetPosition(index) + Vector3.up * offset;
@@ -301,11 +301,11 @@ public class Skier : MonoBehaviour {
 			tDistanceFromTrack = Mathf.Max(0, tDistanceFromTrack - distanceToSnow);
 			tDistanceFromTrack = Mathf.Min(tDistanceFromTrack, snowRange);
 			inSnow = tDistanceFromTrack > 0;
-			tSnowDamp2 = Mathf.Lerp(1f, snowDamp, tDistanceFromTrack);
-			tSpeed *= tSnowDamp2;
+			tSnowDamp = Mathf.Lerp(1f, snowDamp, tDistanceFromTrack);
+			tSpeed *= tSnowDamp;
 			// The value feeds the crash sound volume in SkierSound. Update may also set it to 0.1
 			// when the skier ploughs downhill.
-			snowBreak = 10 * (1 - tSnowDamp2);
+			snowBreak = 10 * (1 - tSnowDamp);
 
 			velocity = cachedTransform.forward * tSpeed;
 			cachedTransform.position += velocity * Time.fixedDeltaTime;
@@ -412,9 +412,9 @@ public class Skier : MonoBehaviour {
 	Vector3 ProjectPointLine(Vector3 point, Vector3 lineStart, Vector3 lineEnd) {
 		// Get heading
 		rhs = point - lineStart;
-		vector2 = lineEnd - lineStart;
-		tMagnitude = vector2.magnitude;
-		lhs = vector2;
+		tLineVector = lineEnd - lineStart;
+		tMagnitude = tLineVector.magnitude;
+		lhs = tLineVector;
 		// A zero-length segment leaves the direction unnormalized and the clamp range at 0, so the
 		// projection falls on lineStart.
 		if (tMagnitude > 1E-06f) {
@@ -422,8 +422,8 @@ public class Skier : MonoBehaviour {
 		}
 		// The projection is clamped to the segment, so points beyond either end measure to that
 		// endpoint.
-		tNum2 = Mathf.Clamp(Vector3.Dot(lhs, rhs), 0f, tMagnitude);
-		return lineStart + lhs * tNum2;
+		tProjectedDistance = Mathf.Clamp(Vector3.Dot(lhs, rhs), 0f, tMagnitude);
+		return lineStart + lhs * tProjectedDistance;
 	}
 }
 
