@@ -73,10 +73,10 @@ public class Track : MonoBehaviour
 			next = nextNext;
 		}
 
-		Vector3 vector1 = worldPosition - curr;
-		Vector3 vector2 = next - curr;
+		Vector3 currToPosition = worldPosition - curr;
+		Vector3 currToNext = next - curr;
 
-		float t = Vector3.Dot( vector2, vector1 ) / vector2.sqrMagnitude;
+		float t = Vector3.Dot( currToNext, currToPosition ) / currToNext.sqrMagnitude;
 		
 		t = Mathf.Clamp01( t );
 
