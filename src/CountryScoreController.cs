@@ -69,7 +69,7 @@ public class CountryScoreController : MonoBehaviour {
 	public void UpdateUI () {
 		swedishScore.text = scoreSwe.ToString();
 		norwegianScore.text = scoreNor.ToString();
-		float total = (float)scoreSwe + (float) scoreNor;
+		float total = (float)scoreSwe + scoreNor;
 		// The flags share 400 pixels in proportion to score, for example 30 vs 10 gives 300 and
 		// 100. With no scores both get 200.
 		swedishFlag.width = total > 0f ? Mathf.RoundToInt(400f * (scoreSwe / total)) : 200;

@@ -45,7 +45,7 @@
 		{
 			// Keeps the height fixed and derives the width: for a 1080 height at 16:9 the width is
 			// 1920, which is also the slide distance.
-			float newAspect = ((float)Screen.width / (float)Screen.height);
+			float newAspect = ((float)Screen.width / Screen.height);
 			UIRoot.list[0].manualWidth = Mathf.RoundToInt(UIRoot.list[0].manualHeight * newAspect);
 		}
 		
