@@ -46,13 +46,13 @@ public class HighscoreViewController : MonoBehaviour {
 		}
 
 		GetHighscoreResponse response = null;
-		yield return StartCoroutine(ServerManager.instance.GetHighscoreCR(state == 0 ? "best_times_today" : "gold_medals", (value) => {
+		yield return StartCoroutine(ServerManager.instance.GetHighscoreCR(state == (int)State.dailyTime ? "best_times_today" : "gold_medals", (value) => {
 			response = value;
 		}));
 
 		for (int i = 0; i < listItems.Count; i++) {
 			if(i < response.toplist.Count) {
-				listItems[i].Init(response.toplist[i], state == 0);
+				listItems[i].Init(response.toplist[i], state == (int)State.dailyTime);
 				listItems[i].gameObject.SetActive(true);
 			} else {
 				listItems[i].gameObject.SetActive(false);
@@ -77,8 +77,8 @@ public class HighscoreViewController : MonoBehaviour {
 	}
 
 	void UpdateButtonStates () {
-		dailyTimeButton.isEnabled = (state != 0);
-		overallMedalsButton.isEnabled = (state != 1);
+		dailyTimeButton.isEnabled = (state != (int)State.dailyTime);
+		overallMedalsButton.isEnabled = (state != (int)State.overallMedals);
 		joinButton.gameObject.SetActive(string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id));
 		rulesButton.gameObject.SetActive(!string.IsNullOrEmpty(ServerManager.instance.userInfo.schibsted_id));
 		table.Reposition();
